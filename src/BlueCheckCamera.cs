@@ -261,6 +261,7 @@ namespace Stuff
                     m_sLastError = "Bluetooth not inited (InitBCDevice).";
                     return 1;
                 }
+                m_oDevice = null;
                 ICollection<BluetoothDevice> pairedDevices = m_oAdapter.BondedDevices;
                 if (pairedDevices.Count > 0)
                 {
@@ -279,8 +280,6 @@ namespace Stuff
                         }
                     }
                 }
-                // m_oDevice is not cleared first, so a device found by an earlier call satisfies
-                // this check even when this ID had no match.
                 if (m_oDevice == null)
                 {
                     m_sLastError = "Unable to find configured BlueCheck device: " + sDeviceId;

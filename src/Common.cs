@@ -151,9 +151,7 @@ namespace Stuff
                 byte[] generatedSnd = new byte[2 * iNumSamples];
                 for (int i = 0; i < iNumSamples; i++)
                 {
-                    // The integer division 8000/880 truncates to 9 samples per cycle, so the tone
-                    // plays at about 889 Hz, not 880 Hz.
-                    iSample[i] = Math.Sin(2 * Java.Lang.Math.Pi * i / (iSampleRate / iFreqHz));
+                    iSample[i] = Math.Sin(2 * Java.Lang.Math.Pi * i / ((double)iSampleRate / iFreqHz));
                 }
                 int idx = 0;
                 foreach (double dVal in iSample)
@@ -174,17 +172,19 @@ namespace Stuff
                     // Audio encoding
                     Android.Media.Encoding.Pcm16bit,
                     // Length of the audio clip.
-                    iNumSamples,
+                    generatedSnd.Length,
                     // Mode. Static.
                     AudioTrackMode.Static);
-                // Writes iNumSamples bytes, which is only half of the 16000-byte buffer, so about
-                // half a second is played.
-                audioTrack.Write(generatedSnd, 0, iNumSamples);
+                audioTrack.Write(generatedSnd, 0, generatedSnd.Length);
                 audioTrack.Play();
             }
             catch (System.Exception ex)
             {
             }
+        }
+        public static void makeToast(Android.App.Activity oActivity, string _text)
+        {
+            makeToast(oActivity, _text, ToastLength.Short);
         }
         public static void makeToast(Android.App.Activity oActivity, string _text, ToastLength _duration)
         {
@@ -264,6 +264,55 @@ namespace Stuff
                 return 1;
             }
             return 0;
+        }
+
+        /// <summary>
+        /// Writes the bitmap as a 24-bit BMP file, rows bottom-up and each padded to 4 bytes.
+        /// </summary>
+        public static int writeBitmapFile(String fileName, Android.Graphics.Bitmap oBitmap, ref string sError)
+        {
+            byte[] data;
+            try
+            {
+                int iWidth = oBitmap.Width;
+                int iHeight = oBitmap.Height;
+                int iRowSize = (iWidth * 3 + 3) & ~3;
+                int[] aiPixels = new int[iWidth * iHeight];
+                oBitmap.GetPixels(aiPixels, 0, iWidth, 0, 0, iWidth, iHeight);
+                using (MemoryStream ms = new MemoryStream())
+                using (BinaryWriter bw = new BinaryWriter(ms))
+                {
+                    bw.Write(System.Text.Encoding.ASCII.GetBytes("BM"));
+                    bw.Write(54 + iRowSize * iHeight);
+                    bw.Write(0);
+                    bw.Write(54);
+                    bw.Write(40);
+                    bw.Write(iWidth);
+                    bw.Write(iHeight);
+                    bw.Write((short)1);
+                    bw.Write((short)24);
+                    bw.Write(0);
+                    bw.Write(iRowSize * iHeight);
+                    bw.Write(new byte[16]);
+                    for (int y = iHeight - 1; y >= 0; y--)
+                    {
+                        for (int x = 0; x < iWidth; x++)
+                        {
+                            int iPixel = aiPixels[y * iWidth + x];
+                            bw.Write(new byte[] { (byte)iPixel, (byte)(iPixel >> 8), (byte)(iPixel >> 16) });
+                        }
+                        bw.Write(new byte[iRowSize - iWidth * 3]);
+                    }
+                    bw.Flush();
+                    data = ms.ToArray();
+                }
+            }
+            catch (System.Exception ex)
+            {
+                sError = "Error (writeBitmapFile): " + ex.Message;
+                return 1;
+            }
+            return writeFile(fileName, data, ref sError);
         }
 
         public static int readFile(String sFileName, ref byte[] data, ref string sError)
@@ -426,6 +475,22 @@ namespace Stuff
             return iFinger;
         }
 
+        public static void setText(Android.App.Activity oActivity, Android.Views.View v, String sText)
+        {
+            if (v == null)
+            {
+                return;
+            }
+            if (v.Handler == null)
+            {
+                ((Android.Widget.TextView)v).Text = sText;
+                return;
+            }
+            oActivity.RunOnUiThread(() =>
+            {
+                ((Android.Widget.TextView)v).Text = sText;
+            });
+        }
         public static void setText(Android.App.Activity oActivity, int iId, String sText)
         {
             Android.Views.View v = (Android.Views.View)oActivity.FindViewById(iId);

@@ -81,14 +81,6 @@ namespace Stuff
             }
             MainActivity m_oActivity;
 
-            /// <summary>
-            /// This returns a zero handle instead of an object created by the Java runtime.
-            /// </summary>
-            public IntPtr Handle => IntPtr.Zero;
-            public void Dispose()
-            {
-            }
-
             // This method receives a list of fingerprints when a scan has completed
             public void ReceiveFingers(System.Collections.Generic.IList<Com.Mmm.Cogent.Androidsdk.BC.Finger> oFingers)
             {
@@ -116,6 +108,8 @@ namespace Stuff
                             // that holds it.
                             m_oActivity.m_oWSQ1 = oTempFinger.MAnbWSQImage.ToArray();
                             m_oActivity.m_oBMP1 = Com.Integratedbiometrics.NbisUtilities.WsqUtilities.Expand(m_oActivity.m_oWSQ1);
+                            Common.writeFile(m_oActivity.m_sFP1FileNameWSQ, m_oActivity.m_oWSQ1, ref m_oActivity.m_sLastError);
+                            Common.writeBitmapFile(m_oActivity.m_sFP1FileNameBMP, m_oActivity.m_oBMP1, ref m_oActivity.m_sLastError);
                         }
                         if (iCount == 2)
                         {
@@ -183,8 +177,8 @@ namespace Stuff
 
             m_oTextDeviceID = FindViewById<EditText>(Resource.Id.txtDeviceID);
 
-            m_wvADFSLogin = FindViewById<WebView>(Resource.Id.wvFIGAdfsLogin);
-            m_wvADFSLogout = FindViewById<WebView>(Resource.Id.wvFIGAdfsLogout);
+            m_wvADFSLogin = FindViewById<WebView>(Resource.Id.wvADFSLogin);
+            m_wvADFSLogout = FindViewById<WebView>(Resource.Id.wvADFSLogout);
 
             m_wvADFSLogin.Settings.JavaScriptEnabled = true;
             m_wvADFSLogout.Settings.JavaScriptEnabled = true;
@@ -385,6 +379,12 @@ namespace Stuff
         private int doDownloadTest()
         {
             string sTempURL = "https://demo.vendor.example/fio/fio.asmx";
+            // The URL setting, when there is one, points the test at another service.
+            string sSettingURL = new AppPreferences(this).getURL();
+            if (sSettingURL != "")
+            {
+                sTempURL = sSettingURL;
+            }
             clsFIO oFIOT;
             string sCurrentFile = "DownloadTest.txt";
             byte[] abCurrentData = new byte[0];
@@ -530,9 +530,7 @@ namespace Stuff
             // shown with its index. No field is parsed, so the layout follows whatever toString
             // returns on the device.
             string[] aParts = pStrength.ToString().Split(' ');
-            // The post-increment shows the count before this event, so the first event is shown as
-            // "0 events".
-            string sText = m_iSignalStrengthsCounter++ + " events";
+            string sText = ++m_iSignalStrengthsCounter + " events";
             for (int i = 0; i < aParts.Length; i++)
             {
                 sText += System.Environment.NewLine + "Part " + i + ": " + aParts[i];
@@ -684,9 +682,7 @@ namespace Stuff
                 ConnectivityManager connManager = (ConnectivityManager)GetSystemService(ConnectivityService);
                 global::Android.Net.NetworkInfo.State theState = connManager.GetNetworkInfo(ConnectivityType.Wifi).GetState();
                 Android.Net.Wifi.WifiManager wifi = (Android.Net.Wifi.WifiManager)GetSystemService(WifiService);
-                // The toggle is based on connection state, not enabled state. Wi-Fi that is
-                // enabled but not connected is therefore switched on again rather than off.
-                if (theState == global::Android.Net.NetworkInfo.State.Connected)
+                if (wifi.IsWifiEnabled)
                 {
                     wifi.SetWifiEnabled(false);
                 }
@@ -766,11 +762,11 @@ namespace Stuff
                     Java.Lang.Reflect.Method setDataEnabledMethod = null;
                     if (enabled)
                     {
-                        setDataEnabledMethod = telephonyServiceClass.GetDeclaredMethod("disableDataConnectivity");
+                        setDataEnabledMethod = telephonyServiceClass.GetDeclaredMethod("enableDataConnectivity");
                     }
                     else
                     {
-                        setDataEnabledMethod = telephonyServiceClass.GetDeclaredMethod("enableDataConnectivity");
+                        setDataEnabledMethod = telephonyServiceClass.GetDeclaredMethod("disableDataConnectivity");
                     }
                     setDataEnabledMethod.Accessible = true;
                     setDataEnabledMethod.Invoke(telephonyService);
