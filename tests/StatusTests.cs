@@ -72,24 +72,25 @@ namespace Stuff.Tests
         }
 
         [Theory]
-        [InlineData("19", "MobileData is turned off", "MobileData is turned on")]
-        [InlineData("8", "MobileData is turned off", "MobileData is turned on")]
-        [InlineData("21", "Device does not support mobile data toggling.", "Device does not support mobile data toggling.")]
-        public void MobileDataToggleByApiLevel(string sSdk, string sFirst, string sSecond)
+        [InlineData("19")]
+        [InlineData("8")]
+        public void MobileDataToggleByApiLevel(string sSdk)
         {
             Device.Start("sdk=" + sSdk, "mobiledata=true");
+            Device.Run("tap txtMobileDataStatus", "tap btnFillStatus");
+            Assert.Equal("MobileData is turned off", Device.Text(Resource.Id.txtMobileDataStatus));
+            Device.Run("tap txtMobileDataStatus", "tap btnFillStatus");
+            Assert.Equal("MobileData is turned on", Device.Text(Resource.Id.txtMobileDataStatus));
+        }
+
+        [Fact]
+        public void MobileDataToggleAboveApi20IsNotSupported()
+        {
+            Device.Start("sdk=21", "mobiledata=true");
             Device.Run("tap txtMobileDataStatus");
-            if (sSdk != "21")
-            {
-                Device.Run("tap btnFillStatus");
-            }
-            Assert.Equal(sFirst, Device.Text(Resource.Id.txtMobileDataStatus));
-            Device.Run("tap txtMobileDataStatus");
-            if (sSdk != "21")
-            {
-                Device.Run("tap btnFillStatus");
-            }
-            Assert.Equal(sSecond, Device.Text(Resource.Id.txtMobileDataStatus));
+            Assert.Equal("Device does not support mobile data toggling.", Device.Text(Resource.Id.txtMobileDataStatus));
+            Device.Run("tap btnFillStatus");
+            Assert.Equal("MobileData is turned on", Device.Text(Resource.Id.txtMobileDataStatus));
         }
     }
 }

@@ -50,7 +50,6 @@ namespace Android.OS
     public enum BatteryStatus
     {
         Charging = 2,
-        Discharging = 3,
         Full = 5
     }
 

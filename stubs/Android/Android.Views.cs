@@ -74,7 +74,6 @@ namespace Android.Views.InputMethods
 {
     public enum ShowFlags
     {
-        Implicit = 1,
         Forced = 2
     }
 
@@ -199,11 +198,9 @@ namespace Android.Webkit
         public CacheModes CacheMode { get; set; } = CacheModes.Default;
         public bool SaveFormData { get; set; } = true;
         public bool SavePassword { get; set; } = true;
-        internal bool AppCacheEnabled;
 
         public void SetAppCacheEnabled(bool flag)
         {
-            AppCacheEnabled = flag;
         }
     }
 

@@ -144,7 +144,7 @@ namespace StandIn
                     break;
                 case "tap":
                     if (oView == null) { Print("no view: " + sArg); break; }
-                    Activity.GetType().GetMethod(oView.OnClick).Invoke(Activity, new object[] { oView });
+                    Activity.GetType().GetMethod(oView.OnClick ?? "")?.Invoke(Activity, new object[] { oView });
                     break;
                 case "type":
                     ((TextView)oView).Text = asWords.Length > 2 ? asWords[2] : "";
