@@ -28,8 +28,12 @@ namespace Stuff.Tests
         public void InitForgetsTheDeviceOfAnEarlierMatch()
         {
             Device.Start();
-            Device.Run("type txtDeviceID BlueCheck-0412", "tap btnBCA", "press OK");
-            Assert.Contains("Unable to find configured BlueCheck device: Nobody", Device.Run("type txtDeviceID Nobody", "tap btnBCA"));
+            BlueCheckCamera oCamera = new BlueCheckCamera();
+            Assert.Equal(0, oCamera.Init(true));
+            Assert.Equal(0, oCamera.InitBCDevice("BlueCheck-0412"));
+            Assert.Equal(1, oCamera.InitBCDevice("Nobody"));
+            Assert.Equal("Unable to find configured BlueCheck device: Nobody", oCamera.getLastError());
+            Assert.Equal(1, oCamera.StartReceiving(null));
         }
 
         [Fact]
