@@ -35,6 +35,11 @@ namespace Stuff.Tests
             Assert.Contains("toast: 1 download test(s) complete", Device.Run("sleep 3"));
             oService.Stop();
             sOutput = Device.Run("sleep 1.5");
+            // A busy machine can hold the first failed round trip back a few seconds.
+            for (int i = 0; i < 50 && !sOutput.Contains("toast: Error"); i++)
+            {
+                sOutput += Device.Run("sleep 0.1");
+            }
             Assert.Contains("toast: Error reading server settings file (x): ", sOutput);
             Assert.DoesNotContain("complete", sOutput);
             Assert.Contains("toast: Stopping test", Device.Run("tap btnDownloadTest"));
