@@ -7,9 +7,10 @@ namespace Stuff
 	{ 
 		public override bool ShouldOverrideUrlLoading(WebView view, string url) 
 		{
-			// Loads every link inside this same WebView, keeping sign-in pages in-app.
+			// Loads every link inside this same WebView, keeping sign-in pages in-app; true tells
+			// the WebView the link is handled, so it does not load the page a second time.
 			view.LoadUrl(url);
-			return false;
+			return true;
 		}
 	}
 }

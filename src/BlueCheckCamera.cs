@@ -218,10 +218,11 @@ namespace Stuff
                     m_sLastError = "Camera has not been initialized.";
                     return 1;
                 }
-                if (m_oBC == null)
+                if (m_oBC == null || !m_oBC.IsStarted)
                 {
-                    // Created and started only once; later calls reuse the same session and only
-                    // re-point the asynchronous receiver.
+                    // Created and started once; later calls reuse a started session and only
+                    // re-point the asynchronous receiver. A session that failed to start is made
+                    // again.
                     m_oBC = new BlueCheck(m_oDevice, m_bBC2Mode);
                     m_oBC.Start();
                 }

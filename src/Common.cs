@@ -176,6 +176,9 @@ namespace Stuff
                     // Mode. Static.
                     AudioTrackMode.Static);
                 audioTrack.Write(generatedSnd, 0, generatedSnd.Length);
+                // The track is released once the last frame has played.
+                audioTrack.SetNotificationMarkerPosition(iNumSamples);
+                audioTrack.MarkerReached += (sender, e) => audioTrack.Release();
                 audioTrack.Play();
             }
             catch (System.Exception ex)
@@ -252,10 +255,14 @@ namespace Stuff
             try
             {
                 Java.IO.FileOutputStream stream = new Java.IO.FileOutputStream(fileName);
-                stream.Write(data);
-                stream.Close();
-                // The stream is not closed if Write throws; the error is returned as 1 with the
-                // message in sError.
+                try
+                {
+                    stream.Write(data);
+                }
+                finally
+                {
+                    stream.Close();
+                }
                 stream.Dispose();stream = null;
             }
             catch (System.Exception ex)

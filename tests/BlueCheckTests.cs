@@ -65,6 +65,19 @@ namespace Stuff.Tests
         }
 
         [Fact]
+        public void CaptureConnectsAgainAfterAFailedConnection()
+        {
+            Device.Start("bluetooth=on");
+            Device.Run("type txtDeviceID BlueCheck-0412", "tap btnBCA", "press OK", "tap btnFillStatus", "tap txtBluetoothStatus");
+            Assert.Contains("dialog: Error: Error (BlueCheckCamera.StartReceiving): Bluetooth is off", Device.Run("tap btnBCB", "press OK"));
+            Assert.Contains("dialog: Error: Error (BlueCheckCamera.StartReceiving): Bluetooth is off", Device.Run("tap btnBCB", "press OK"));
+            Device.Run("tap txtBluetoothStatus");
+            Assert.Contains("toast: BlueCheck connection open", Device.Run("tap btnBCB"));
+            File.WriteAllBytes(Path.Combine(Device.Folder, "f.wsq"), new byte[] { 0xFF, 0xA0, 0xFF, 0xA2, 0x00, 0x0B, 0x00, 0xFF, 0x00, 0x01, 0x00, 0x01 });
+            Assert.DoesNotContain("no BlueCheck started", Device.Run("scan " + Path.Combine(Device.Folder, "f.wsq")));
+        }
+
+        [Fact]
         public void CameraCallsBeforeInitFail()
         {
             Phone.Load(Path.Combine(Path.GetDirectoryName(typeof(Device).Assembly.Location), "device.properties"));

@@ -53,6 +53,7 @@ namespace Stuff.Tests
             MainActivity oActivity = Device.Start();
             Common.doBeepSound(oActivity);
             Assert.Contains("audio: 16000 bytes at 8000 Hz", Device.Output.ToString());
+            Assert.Contains("audio: released", Device.Run("sleep 1"));
         }
     }
 }

@@ -39,11 +39,13 @@ namespace Stuff.Tests
             WebView oLogin = oActivity.FindViewById<WebView>(Resource.Id.wvADFSLogin);
             Assert.Equal(ViewStates.Visible, oLogin.Visibility);
             Assert.Equal(ViewStates.Gone, oActivity.FindViewById<WebView>(Resource.Id.wvADFSLogout).Visibility);
-            Assert.Equal(sOutput.Trim().Substring("toast: ADFS URL: ".Length), oLogin.Url);
+            Assert.Equal(sOutput.Split('\n')[0].Trim().Substring("toast: ADFS URL: ".Length), oLogin.Url);
             Assert.True(oLogin.Settings.JavaScriptEnabled);
             Assert.Equal(CacheModes.NoCache, oLogin.Settings.CacheMode);
             Assert.False(oLogin.Settings.SaveFormData || oLogin.Settings.SavePassword);
-            Assert.Contains("wvADFSLogin WebView https://idp.example/next", Device.Run("link wvADFSLogin https://idp.example/next", "screen"));
+            string sLink = Device.Run("link wvADFSLogin https://idp.example/next", "screen");
+            Assert.Contains("wvADFSLogin WebView https://idp.example/next", sLink);
+            Assert.Single(sLink.Split('\n'), s => s.StartsWith("load: "));
         }
 
         [Fact]

@@ -351,12 +351,18 @@ namespace Android.Media
         Notification = 2
     }
 
-    /// <summary>A static track holds at most the buffer size it was given.</summary>
+    /// <summary>
+    /// A static track holds at most the buffer size it was given. Playing is instant: a marker
+    /// within the written frames (16-bit mono, 2 bytes each) is reached on the UI thread.
+    /// </summary>
     public class AudioTrack : Java.Lang.Object
     {
         int m_iSampleRate;
         int m_iBufferSize;
         int m_iWritten;
+        int m_iMarker;
+
+        public event EventHandler MarkerReached;
 
         public AudioTrack(Stream streamType, int sampleRateInHz, ChannelOut channelConfig, Encoding audioFormat, int bufferSizeInBytes, AudioTrackMode mode)
         {
@@ -370,9 +376,23 @@ namespace Android.Media
             return m_iWritten;
         }
 
+        public void SetNotificationMarkerPosition(int markerInFrames)
+        {
+            m_iMarker = markerInFrames;
+        }
+
         public void Play()
         {
             Phone.Print("audio: " + m_iWritten + " bytes at " + m_iSampleRate + " Hz");
+            if (m_iMarker > 0 && m_iMarker <= m_iWritten / 2)
+            {
+                Phone.Post(() => MarkerReached?.Invoke(this, EventArgs.Empty));
+            }
+        }
+
+        public void Release()
+        {
+            Phone.Print("audio: released");
         }
     }
 

@@ -226,6 +226,7 @@ namespace Android.Webkit
         public void LoadUrl(string url)
         {
             Url = url;
+            Phone.Print("load: " + IdName + " " + url);
         }
 
         public void ClearCache(bool includeDiskFiles)
