@@ -500,7 +500,7 @@ namespace Stuff
         }
         public static void setText(Android.App.Activity oActivity, int iId, String sText)
         {
-            Android.Views.View v = (Android.Views.View)oActivity.FindViewById(iId);
+            Android.Views.View v = oActivity.FindViewById(iId);
             setText(oActivity, v, sText);
         }
 
@@ -524,7 +524,7 @@ namespace Stuff
         }
         public static void setEnabled(Android.App.Activity oActivity, int iId, bool bEnabled)
         {
-            Android.Views.View v = (Android.Views.View)oActivity.FindViewById(iId);
+            Android.Views.View v = oActivity.FindViewById(iId);
             setEnabled(oActivity, v, bEnabled);
         }
 
@@ -547,7 +547,7 @@ namespace Stuff
         }
         public static void setVisible(Android.App.Activity oActivity, int iId, bool bVisible)
         {
-            Android.Views.View v = (Android.Views.View)oActivity.FindViewById(iId);
+            Android.Views.View v = oActivity.FindViewById(iId);
             setVisible(oActivity, v, bVisible);
         }
 
@@ -572,7 +572,7 @@ namespace Stuff
         }
         public static void setProgress(Android.App.Activity oActivity, int iId, int iProgress)
         {
-            Android.Views.View v = (Android.Views.View)oActivity.FindViewById(iId);
+            Android.Views.View v = oActivity.FindViewById(iId);
             setProgress(oActivity, v, iProgress);
         }
 

@@ -334,7 +334,7 @@ namespace Stuff
                 m_iNumDownloadTests++;
                 // TotalSeconds is truncated by the int cast, so a download that took 2.9 s is
                 // reported as 2 seconds.
-                int iTestDuration = (int)((TimeSpan)(m_dtDownloadTestEnd - m_dtDownloadTestStart)).TotalSeconds;
+                int iTestDuration = (int)(m_dtDownloadTestEnd - m_dtDownloadTestStart).TotalSeconds;
                 string sTotal = m_iNumDownloadTests.ToString() + " download test(s) complete" + System.Environment.NewLine + System.Environment.NewLine + iTestDuration.ToString() + " seconds last download";
                 Common.makeToast(this, sTotal);
             }
