@@ -40,26 +40,18 @@ namespace Stuff
 
         public static bool IsNetworkConnected(Android.Content.Context oContext)
         {
-            bool connected = false;
-
             ConnectivityManager connectivityManager = (ConnectivityManager)oContext.GetSystemService (Context.ConnectivityService);
             NetworkInfo activeConnection = connectivityManager.ActiveNetworkInfo;
             // No active network gives null, so this returns false instead of throwing.
-            connected = (activeConnection != null) && activeConnection.IsConnected;
-
-            return connected;
+            return (activeConnection != null) && activeConnection.IsConnected;
         }
 
         public static bool IsWifiConnected(Android.Content.Context oContext)
         {
-            bool connected = false;
-
             ConnectivityManager connectivityManager = (ConnectivityManager)oContext.GetSystemService(Context.ConnectivityService);
             // Checks the Wi-Fi network even when it is not the active one.
             NetworkInfo activeConnection = connectivityManager.GetNetworkInfo(ConnectivityType.Wifi);
-            connected = (activeConnection != null) && activeConnection.IsConnected;
-
-            return connected;
+            return (activeConnection != null) && activeConnection.IsConnected;
         }
 
         public static bool IsCharging()
@@ -79,8 +71,7 @@ namespace Stuff
                         int chargePlug = intent.GetIntExtra(BatteryManager.ExtraPlugged, -1);
                         bool usbCharge = chargePlug == (int)BatteryPlugged.Usb;
                         bool acCharge = chargePlug == (int)BatteryPlugged.Ac;
-                        bool wirelessCharge = false;
-                        wirelessCharge = chargePlug == (int)BatteryPlugged.Wireless;
+                        bool wirelessCharge = chargePlug == (int)BatteryPlugged.Wireless;
                         // Overwrites the status-based result: only the plug source decides, so a
                         // battery reported as full while unplugged counts as not charging.
                         isCharging = usbCharge || acCharge || wirelessCharge;

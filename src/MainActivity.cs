@@ -254,15 +254,13 @@ namespace Stuff
             Common.logMsg("btnADFSLogin_Click");
 
             string sAgencyId = "TODO";
-            string us = "https://mobile.agency.example/adfslogon/adfslogon.aspx?AID=XXXX";
+            string sURL = "https://mobile.agency.example/adfslogon/adfslogon.aspx?AID=XXXX";
 
-            string s1 = "XXXX";
-            string s2 = sAgencyId;
-            string sADFS = us.Replace(s1, s2);
+            string sADFS = sURL.Replace("XXXX", sAgencyId);
 
-                        // Appending the current tick count makes every URL unique, so no earlier
-                        // response is reused for it.
-                        string sADFS2   = sADFS + "&timestamp=" + DateTime.Now.Ticks;
+            // Appending the current tick count makes every URL unique, so no earlier
+            // response is reused for it.
+            string sADFS2 = sADFS + "&timestamp=" + DateTime.Now.Ticks;
 
             Common.makeToast(this, "ADFS URL: " + sADFS2, ToastLength.Long);
 
@@ -391,7 +389,6 @@ namespace Stuff
             bool bFileExists = false;
 
             int iRetVal;
-            int iReturn = 0;
             try
             {
                 // A fresh client is created for every test, so no connection state carries over
@@ -418,7 +415,7 @@ namespace Stuff
                 m_sLastError = "Error (" + System.Reflection.MethodBase.GetCurrentMethod().Name + "): " + ex.Message;
                 return 1;
             }
-            return iReturn;
+            return 0;
         }
 
         [Java.Interop.Export]
@@ -456,8 +453,7 @@ namespace Stuff
                         int chargePlug = batteryStatus.GetIntExtra("plugged", -1);
                         bool usbCharge = chargePlug == (int)BatteryPlugged.Usb;
                         bool acCharge = chargePlug == (int)BatteryPlugged.Ac;
-                        bool wirelessCharge = false;
-                        wirelessCharge = chargePlug == (int)BatteryPlugged.Wireless;
+                        bool wirelessCharge = chargePlug == (int)BatteryPlugged.Wireless;
                         // The charging state is decided by the plug type alone, which overrides
                         // the status-based value above.
                         isCharging = usbCharge || acCharge || wirelessCharge;
