@@ -67,7 +67,7 @@ namespace Stuff
                         int status = intent.GetIntExtra(BatteryManager.ExtraStatus, -1);
                         bool isCharging = status == (int)BatteryStatus.Charging ||
                             status == (int)BatteryStatus.Full;
-                        // How_are_you_charging
+                        // How are we charging?
                         int chargePlug = intent.GetIntExtra(BatteryManager.ExtraPlugged, -1);
                         bool usbCharge = chargePlug == (int)BatteryPlugged.Usb;
                         bool acCharge = chargePlug == (int)BatteryPlugged.Ac;
@@ -137,15 +137,15 @@ namespace Stuff
                 // One second at 8000 Hz gives 8000 samples, stored as 16000 bytes of 16-bit mono
                 // PCM.
                 int iNumSamples = iDurationSec * iSampleRate;
-                double[] iSample = new double[iNumSamples];
+                double[] adSample = new double[iNumSamples];
                 int iFreqHz = 880;
                 byte[] generatedSnd = new byte[2 * iNumSamples];
                 for (int i = 0; i < iNumSamples; i++)
                 {
-                    iSample[i] = Math.Sin(2 * Java.Lang.Math.Pi * i / ((double)iSampleRate / iFreqHz));
+                    adSample[i] = Math.Sin(2 * Java.Lang.Math.Pi * i / ((double)iSampleRate / iFreqHz));
                 }
                 int idx = 0;
-                foreach (double dVal in iSample)
+                foreach (double dVal in adSample)
                 {
                     // scale to maximum amplitude 
                     short val = (short)(dVal * 32767);
