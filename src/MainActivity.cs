@@ -84,9 +84,8 @@ namespace Stuff
             // This method receives a list of fingerprints when a scan has completed
             public void ReceiveFingers(System.Collections.Generic.IList<Com.Mmm.Cogent.Androidsdk.BC.Finger> oFingers)
             {
-                // iCount is declared outside the delegate, so its value lives on between
-                // deliveries if the same Receiver ever gets more than one. In that case the checks
-                // for 1 and 2 below would no longer match on later calls.
+                // iCount is declared once per delivery, so each scan counts its fingers from zero
+                // and the checks for 1 and 2 below match its first two fingers.
                 int iCount = 0;
 
                 // Need to run this on UI thread to access UI
